@@ -1,0 +1,15 @@
+namespace SPPoSh.Cmdlets.CustomArtefacts
+{
+    using System.Management.Automation;
+    using SPPoSh.Cmdlets.CustomObjects;
+
+    [Cmdlet("Get", "SPVersion")]
+    class GetSPVersionCmdlet : Cmdlet
+    {
+        protected override void ProcessRecord()
+        {
+            SPPoShVersionInfo versionInfo = new SPPoShVersionInfo();
+            WriteObject(versionInfo);
+        }
+    }
+}
