@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Management.Automation;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Security;
 
 namespace SPPoSh.Cmdlets.Artefacts.Lists
 {

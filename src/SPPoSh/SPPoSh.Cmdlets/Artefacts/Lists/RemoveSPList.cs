@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Management.Automation;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Security;
 
 namespace SPPoSh.Cmdlets.Artefacts.Lists
 {

@@ -1,6 +1,5 @@
 using System.Management.Automation;
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Security;
 
 namespace SPPoSh.Cmdlets.Artefacts.Lists
 {

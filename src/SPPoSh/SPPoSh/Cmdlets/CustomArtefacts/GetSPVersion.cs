@@ -4,7 +4,7 @@ namespace SPPoSh.Cmdlets.CustomArtefacts
     using SPPoSh.Cmdlets.CustomObjects;
 
     [Cmdlet("Get", "SPVersion")]
-    class GetSPVersionCmdlet : Cmdlet
+    public class GetSPVersionCmdlet : Cmdlet
     {
         protected override void ProcessRecord()
         {

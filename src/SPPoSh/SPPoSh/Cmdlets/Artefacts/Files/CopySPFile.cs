@@ -6,7 +6,7 @@ namespace SPPoSh.Cmdlets.Artefacts.Files
 
 
     [Cmdlet("Copy", "SPFile")]
-    internal class CopySPFileCmdlet : Cmdlet
+    public class CopySPFileCmdlet : Cmdlet
     {
         [Parameter(Position = 0, Mandatory = true, HelpMessage = "URL of the source document")]
         public string SourceDocumentURL;
