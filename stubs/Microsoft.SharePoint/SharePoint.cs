@@ -218,7 +218,9 @@ namespace Microsoft.SharePoint
         {
             target.Views.Items.Clear();
             target.Views.Items.AddRange(this.Views.Items.Select(v => new SPView(v.Title)));
-            foreach (SPListItem item in withItems ? this.Items : new List<SPListItem>())
+            if (!withItems)
+                return;
+            foreach (SPListItem item in this.Items)
                 target.AddItem(item.Name, item.File);
         }
     }

@@ -1,5 +1,6 @@
 namespace SPPoSh.Tests
 {
+    using System;
     using System.IO;
     using System.Linq;
     using System.Management.Automation;
@@ -131,7 +132,7 @@ namespace SPPoSh.Tests
         [Fact]
         public void ClearPublishingCacheFlushesTheBlobCache()
         {
-            SPWebApplication webApplication = SPWebApplication.Lookup(new System.Uri("http://clearpublishingcache/"));
+            SPWebApplication webApplication = SPWebApplication.Lookup(new Uri("http://clearpublishingcache/"));
             int before = webApplication.BlobCacheFlushCount;
             Run("Clear-PublishingCache http://clearpublishingcache/", out int errors);
             Assert.Equal(before + 1, webApplication.BlobCacheFlushCount);
