@@ -85,9 +85,7 @@ namespace Microsoft.SharePoint
         {
             string path = Names.Path(strUrl);
             int slash = path.LastIndexOf('/');
-            SPListItem item = this.Lists.Items
-                .Where(l => Names.Same(l.Url, path.Substring(0, slash)))
-                .SelectMany(l => l.Items)
+            SPListItem item = this.GetList(path.Substring(0, slash)).Items
                 .FirstOrDefault(i => Names.Same(i.Name, path.Substring(slash + 1)));
             if (item == null)
                 throw new FileNotFoundException("There is no file at " + strUrl);
