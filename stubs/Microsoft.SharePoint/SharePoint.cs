@@ -72,11 +72,6 @@ namespace Microsoft.SharePoint
 
         public SPListCollection Lists { get; }
 
-        public SPFolderCollection Folders
-        {
-            get { return new SPFolderCollection(this.Lists); }
-        }
-
         internal SPWebApplication WebApplication { get; }
 
         internal string Url { get; }
@@ -175,6 +170,11 @@ namespace Microsoft.SharePoint
 
         public SPViewCollection Views { get; } = new SPViewCollection();
 
+        public SPFolder RootFolder
+        {
+            get { return new SPFolder(this); }
+        }
+
         internal string SavedTitle { get; private set; }
 
         internal SPListTemplateType Type { get; }
@@ -191,6 +191,13 @@ namespace Microsoft.SharePoint
         public void Delete()
         {
             this.web.Lists.Items.Remove(this);
+        }
+
+        /// <summary>Deletes the list; the stand-in keeps no recycle bin, so the ID it gives back names no bin item.</summary>
+        public Guid Recycle()
+        {
+            this.Delete();
+            return Guid.NewGuid();
         }
 
         public void SaveAsTemplate(string strFileName, string strName, string strDescription, bool bSaveData)
@@ -264,26 +271,6 @@ namespace Microsoft.SharePoint
         public void Delete()
         {
             this.list.Items.Remove(this);
-        }
-    }
-
-    public class SPFolderCollection
-    {
-        private readonly SPListCollection lists;
-
-        internal SPFolderCollection(SPListCollection lists)
-        {
-            this.lists = lists;
-        }
-
-        /// <summary>The root folder of the list whose URL ends in the given name.</summary>
-        public SPFolder this[string strUrl]
-        {
-            get
-            {
-                return new SPFolder(Names.Find(
-                    this.lists.Items, l => l.Url.EndsWith("/" + strUrl, StringComparison.OrdinalIgnoreCase), "folder " + strUrl));
-            }
         }
     }
 

@@ -34,7 +34,7 @@ namespace SPPoSh.Tests
             SPWeb w = new SPSite(url).OpenWeb(web);
             w.Lists.Add(title, "Documents", SPListTemplateType.DocumentLibrary);
             foreach (string name in files)
-                w.Folders[title].Files.Add(name, new MemoryStream(Encoding.UTF8.GetBytes(name)));
+                w.Lists[title].RootFolder.Files.Add(name, new MemoryStream(Encoding.UTF8.GetBytes(name)));
         }
 
         [Fact]
@@ -79,15 +79,16 @@ namespace SPPoSh.Tests
         }
 
         [Fact]
-        public void MoveSPListCopiesTheLibraryWithItsFilesIntoTheSubSite()
+        public void MoveSPListMovesTheLibraryWithItsFilesIntoTheSubSiteInBothVersions()
         {
             Library("http://movesplist/", null, "Docs", "a.txt", "b.txt");
             new SPSite("http://movesplist/").OpenWeb("sub");
-            object[] output = Run("$null = Move-SPList http://movesplist/ Docs sub Moved\nGet-SPList http://movesplist/sub Moved\n(Move-SPList http://movesplist/ Docs sub).Title", out int errors);
-            Assert.Equal(0, errors);
+            object[] output = Run("$null = Move-SPList http://movesplist/ Docs sub Moved\nGet-SPList http://movesplist/sub Moved\nGet-SPList http://movesplist/ Docs\n(Move-SPList http://movesplist/sub Moved /).Title\n"
+                + "Import-Module '" + typeof(MoveSPList).Assembly.Location + "'\n(Move-SPList http://movesplist/ Moved sub Docs).Title\nGet-SPList http://movesplist/ Moved", out int errors);
+            Assert.Equal(2, errors);
             SPList moved = (SPList)output[0];
             Assert.Equal(new[] { "a.txt", "b.txt" }, new[] { 1, 2 }.Select(id => moved.GetItemById(id).Name));
-            Assert.Equal("Docs", output[1]);
+            Assert.Equal(new[] { "Moved", "Docs" }, output.Skip(1));
         }
 
         [Fact]
@@ -109,13 +110,13 @@ namespace SPPoSh.Tests
         }
 
         [Fact]
-        public void CopySPFileCopiesTheBytesIntoALibraryOfAnotherWeb()
+        public void CopySPFileCopiesTheBytesIntoARenamedLibraryOfAnotherWeb()
         {
             Library("http://copyspfile/", null, "Docs", "a.txt");
             Library("http://copyspfile/", "sub", "Target");
-            Run("Copy-SPFile http://copyspfile/Docs/a.txt http://copyspfile/sub/Target/c.txt", out int errors);
+            Run("$null = Set-SPList http://copyspfile/sub Target Renamed\nCopy-SPFile http://copyspfile/Docs/a.txt http://copyspfile/sub/Target/Target", out int errors);
             Assert.Equal(0, errors);
-            Stream copy = new SPSite("http://copyspfile/sub").OpenWeb().GetFile("/sub/Target/c.txt").OpenBinaryStream();
+            Stream copy = new SPSite("http://copyspfile/sub").OpenWeb().GetFile("/sub/Target/Target").OpenBinaryStream();
             Assert.Equal("a.txt", new StreamReader(copy).ReadToEnd());
         }
 

@@ -44,7 +44,7 @@ namespace SPPoSh.Cmdlets.Artefacts.Lists
 
                         SPList destLst = destW.Lists[l];
 
-                        SPList recycle = site.RootWeb.Lists[""];
+                        Guid recycle = lst.Recycle();
 
                         this.WriteObject(destLst); 
                     }

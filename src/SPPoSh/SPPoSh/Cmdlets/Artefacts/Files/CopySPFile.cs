@@ -30,11 +30,11 @@ namespace SPPoSh.Cmdlets.Artefacts.Files
                 {
                     string[] destDocTokens = this.DestinationDocumentURL.Split(new char[] { '/' });
                     string destinationFile = destDocTokens[destDocTokens.Length - 1];
-                    string destinationListUrl = this.DestinationDocumentURL.Replace(destinationFile, "");
+                    string destinationListUrl = this.DestinationDocumentURL.Substring(0, this.DestinationDocumentURL.Length - destinationFile.Length);
 
                     // Next, we have to retrieve a folder object that represents the destination list.
                     SPList destinationList = destinationWeb.GetList(destinationListUrl);
-                    SPFolder destinationFolder = destinationWeb.Folders[destinationList.Title];
+                    SPFolder destinationFolder = destinationList.RootFolder;
 
                     // Finally, Copy a file from the source document library into the destination one.
                     destinationFolder.Files.Add(this.DestinationDocumentURL, source);               

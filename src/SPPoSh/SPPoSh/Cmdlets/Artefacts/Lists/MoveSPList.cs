@@ -45,6 +45,9 @@ namespace SPPoSh.Cmdlets.Artefacts.Lists
                 {                    
                     System.Guid newListId = dstWeb.Lists.Add(this.NewTitle, list.Description, template);
                     SPList newlist = dstWeb.Lists[newListId];
+
+                    // Send the source list to the recycle bin.
+                    list.Recycle();
                     WriteObject(newlist);
                 }               
             }
