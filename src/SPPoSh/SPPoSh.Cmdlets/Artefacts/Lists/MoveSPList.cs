@@ -40,11 +40,11 @@ namespace SPPoSh.Cmdlets.Artefacts.Lists
 
                     using (SPWeb destW = site.OpenWeb(this.Destination))
                     {
-                        Guid l = destW.Lists.Add(this.NewTitle, lst.Description, tmplt);
+                        Guid listId = destW.Lists.Add(this.NewTitle, lst.Description, tmplt);
 
-                        SPList destLst = destW.Lists[l];
+                        SPList destLst = destW.Lists[listId];
 
-                        Guid recycle = lst.Recycle();
+                        lst.Recycle();
 
                         this.WriteObject(destLst); 
                     }

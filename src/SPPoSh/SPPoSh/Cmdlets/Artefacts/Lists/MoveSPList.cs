@@ -43,7 +43,7 @@ namespace SPPoSh.Cmdlets.Artefacts.Lists
 
                 using (var dstWeb = site.OpenWeb(this.Destination))
                 {                    
-                    System.Guid newListId = dstWeb.Lists.Add(this.NewTitle, list.Description, template);
+                    Guid newListId = dstWeb.Lists.Add(this.NewTitle, list.Description, template);
                     SPList newlist = dstWeb.Lists[newListId];
 
                     // Send the source list to the recycle bin.
