@@ -13,23 +13,22 @@ namespace SPPoSh.Cmdlets.CustomObjects
             SPFarm farm = SPFarm.Local;
             this.FarmVersion = farm.BuildVersion.ToString();
             
-            SPProductVersions spV = SPProductVersions.GetProductVersions();
+            SPProductVersions productVersions = SPProductVersions.GetProductVersions();
 
             // There may be multiple servers; for this example, we choose
             // the first one.
-            System.Collections.Generic.List<SPServerProductInfo> spSPI = spV.ServerInformation;
-            SPServerProductInfo spServer = spSPI[0];
+            SPServerProductInfo spServer = productVersions.ServerInformation[0];
 
             // There may be multiple known products; for this example, we choose
             // the first one.
             string product = spServer.Products[0];
-            SPProduct spP = spServer.GetSingleProductInfo(product);
+            SPProduct productInfo = spServer.GetSingleProductInfo(product);
             // There may be multiple known backup/restorable units, also known
             // as patchable units; for this example, we choose the first.
-            string patchable = spP.PatchableUnitDisplayNames[0];
-            SPPatchableUnitInfo spPUI = spP.GetPatchableUnitInfoByDisplayName(
+            string patchable = productInfo.PatchableUnitDisplayNames[0];
+            SPPatchableUnitInfo patchableUnit = productInfo.GetPatchableUnitInfoByDisplayName(
               patchable)[0];
-            this.ComponentVersion = spPUI.BaseVersionOnServer(spServer.ServerId).ToString();
+            this.ComponentVersion = patchableUnit.BaseVersionOnServer(spServer.ServerId).ToString();
         }
 
         public string ComponentVersion
